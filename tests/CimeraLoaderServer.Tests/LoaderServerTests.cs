@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.ServiceModel;
 using Xunit;
 
@@ -31,27 +33,48 @@ namespace ZalvaRen.CimeraLoader.Server.Tests
         }
 
         [Fact]
-        public void ServicesAnswer()
+        public void StartedServerAnswersClients()
         {
-            LoaderServer loader = new LoaderServer();
-            Assert.Equal("TEST", loader.Test());
-            Assert.Equal(0, loader.GetFileInfo("a.txt", ref strRoot, ref dteUpdated, ref strExceptionText));
-            Assert.Equal("loader", strRoot);
-            Assert.Equal(File.GetLastWriteTimeUtc(Path.Combine(strLoaderDir, "a.txt")), dteUpdated);
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int intPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            string strBaseAddress = "http://localhost:" + intPort + "/";
 
-            FileDownloadServer download = new FileDownloadServer();
-            using (RemoteFile file = download.DownloadFile(new DownloadRequest { FilePath = "a.txt" }))
+            ServiceHost[] hosts = Program.Start(intPort);
+            try
             {
-                Assert.Equal("hello", new StreamReader(file.FileByteStream).ReadToEnd());
+                ILoaderServer loader = ChannelFactory<ILoaderServer>.CreateChannel(new BasicHttpBinding(), new EndpointAddress(strBaseAddress + "LoaderServer"));
+                Assert.Equal("TEST", loader.Test());
+                Assert.Equal(0, loader.GetFileInfo("a.txt", ref strRoot, ref dteUpdated, ref strExceptionText));
+                Assert.Equal("loader", strRoot);
+                Assert.Equal(File.GetLastWriteTimeUtc(Path.Combine(strLoaderDir, "a.txt")), dteUpdated);
+
+                IDownloadFiles download = ChannelFactory<IDownloadFiles>.CreateChannel(new BasicHttpBinding { TransferMode = TransferMode.Streamed }, new EndpointAddress(strBaseAddress + "FileDownloadServer"));
+                using (RemoteFile file = download.DownloadFile(new DownloadRequest { FilePath = "a.txt" }))
+                {
+                    Assert.Equal("hello", new StreamReader(file.FileByteStream).ReadToEnd());
+                }
+                Assert.Throws<FaultException<FileNotFoundException>>(() => download.DownloadFile(new DownloadRequest { FilePath = "missing.txt" }));
             }
-            Assert.Throws<FaultException<FileNotFoundException>>(() => download.DownloadFile(new DownloadRequest { FilePath = "missing.txt" }));
+            finally
+            {
+                foreach (ServiceHost host in hosts)
+                {
+                    host.Close();
+                }
+            }
         }
 
         [Fact]
-        public void WithoutLoaderFolderGetFileInfoGives8()
+        public void WithoutLoaderFolderStartPrintsCLS002AndGetFileInfoGives8()
         {
             Directory.Delete(strLoaderDir, true);
+            StringWriter output = new StringWriter();
+            Console.SetOut(output);
 
+            Assert.Null(Program.Start(0));
+            Assert.StartsWith("CLS002S", output.ToString());
             Assert.Equal(8, new LoaderServer().GetFileInfo("a.txt", ref strRoot, ref dteUpdated, ref strExceptionText));
         }
 
