@@ -1,4 +1,3 @@
-using Microsoft.VisualBasic.CompilerServices;
 using System;
 using System.Configuration;
 using System.IO;
@@ -54,10 +53,7 @@ namespace ZalvaRen.CimeraLoader.Server
             }
             catch (Exception ex)
             {
-                ProjectData.SetProjectError(ex);
-                Exception ex2 = ex;
-                rstrExceptionText = ex2.ToString();
-                ProjectData.ClearProjectError();
+                rstrExceptionText = ex.ToString();
             }
 
             // Only reached after an exception, whose text has already been copied into
