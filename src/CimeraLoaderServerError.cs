@@ -25,13 +25,9 @@ namespace ZalvaRen.CimeraLoader.Server
             return new CimeraError("CLS002S", "Loader directory is invalid or does not exist. Check the config file", string.Format("Loader directory: {0}", rstrInvalidLoaderDir), 12, 0);
         }
 
-        /// <summary>
-        /// The port argument is an int despite its string-style prefix and is formatted into the
-        /// message.
-        /// </summary>
-        public static ZalvaRen.CimeraLoader.Common.CimeraError CLS003(int rstrPort, string rstrLoaderDir)
+        public static ZalvaRen.CimeraLoader.Common.CimeraError CLS003(int rintPort, string rstrLoaderDir)
         {
-            return new CimeraError("CLS003I", string.Format("Loader Server service started listening on port {0}", rstrPort), string.Format("Loader directory: {0}", rstrLoaderDir), 1, 0);
+            return new CimeraError("CLS003I", string.Format("Loader Server service started listening on port {0}", rintPort), string.Format("Loader directory: {0}", rstrLoaderDir), 1, 0);
         }
 
         public static ZalvaRen.CimeraLoader.Common.CimeraError CLS004()
